@@ -82,8 +82,8 @@ public class GUIlevelManager : MonoBehaviour
     /// </summary>
     public AsyncOperation loadSelectedLevel()
     {
-        Application.LoadLevel (selectedLevelIndex+1);
-        return Application.LoadLevelAsync(selectedLevelIndex + 1);
+        level = Application.LoadLevelAsync(selectedLevelIndex + 1);
+        return level;
     }
 }
 public class GameStartManger : MonoBehaviour
@@ -193,7 +193,7 @@ public class LevelControl : MonoBehaviour {
             levelLoadingObj.GetComponentInChildren<Slider>().value = level.progress;   
         }
     }
-    string GetTimeString(float levelTimer)
+    public string GetTimeString(float levelTimer)
     {
         if (levelTimer <= 0)
         {

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CameraClimber : MonoBehaviour {
+
+	// Set by the climb button.
+	public static bool climbNow;
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// The HQ's radio messages on this object's AudioSource; they pause with the game.
+/// </summary>
+public class GHQCommunication : MonoBehaviour {
+
+	public static GHQCommunication instance;
+
+	void Awake(){
+		instance = this;
+	}
+
+	public void UnLockControls(){
+		InputControl.lockControls = false;
+	}
+
+	public void PauseGHQ(bool pause){
+		if (pause)
+			GetComponent<AudioSource> ().Pause ();
+		else if (!GetComponent<AudioSource> ().isPlaying)
+			GetComponent<AudioSource> ().Play ();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class IndicatorDistance : MonoBehaviour {
+
+	// Set while the level map is open.
+	public static bool isShowingMap;
+}
