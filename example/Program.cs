@@ -121,10 +121,10 @@ public static class Program {
 		menu.MapView = Make ("MapView", canvas, false);
 		menu.SettingsPanel = Make ("SettingsPanel", canvas, false);
 		menu.QuitPanel = Make ("QuitPanel", canvas, false);
-		menu.soundOn = Make ("SoundOn", menu.SettingsPanel);
-		menu.soundOff = Make ("SoundOff", menu.SettingsPanel);
-		menu.musicOn = Make ("MusicOn", menu.SettingsPanel);
-		menu.musicOff = Make ("MusicOff", menu.SettingsPanel);
+		menu.soundOn = Make ("SoundOn", menu.SettingsPanel, false);
+		menu.soundOff = Make ("SoundOff", menu.SettingsPanel, false);
+		menu.musicOn = Make ("MusicOn", menu.SettingsPanel, false);
+		menu.musicOff = Make ("MusicOff", menu.SettingsPanel, false);
 		menu.LevelLoader = Make ("LevelLoader", Make ("LoadingPanel", canvas, false)).AddComponent<Slider> ();
 		var levels = menu.instance1 = canvas.AddComponent<GUIlevelManager> ();
 		levels.levelSlider = menu.LevelLoader;
