@@ -54,8 +54,8 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault(c => c);
 		public T[] GetComponents<T>() where T : Component => components.OfType<T>().Where(c => c).ToArray();
+		public T GetComponent<T>() where T : Component => GetComponents<T>().FirstOrDefault();
 		public T GetComponentInChildren<T>() where T : Component =>
 			GetComponent<T>() ?? transform.children.Select(t => t.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c);
 		public static GameObject Find(string name) => all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
