@@ -342,7 +342,7 @@ namespace UnityEngine
 				b.awoken = true;
 				b.Call("Awake");
 			}
-			foreach (var b in Live().Where(b => b.enabled && !b.started))
+			foreach (var b in Live().Where(b => b.awoken && b.enabled && !b.started))
 			{
 				b.started = true;
 				b.Call("Start");
