@@ -16,9 +16,10 @@ public class GHQCommunication : MonoBehaviour {
 	}
 
 	public void PauseGHQ(bool pause){
+		AudioSource messages = GetComponent<AudioSource> ();
 		if (pause)
-			GetComponent<AudioSource> ().Pause ();
-		else if (!GetComponent<AudioSource> ().isPlaying)
-			GetComponent<AudioSource> ().Play ();
+			messages.Pause ();
+		else if (!messages.isPlaying)
+			messages.Play ();
 	}
 }
