@@ -114,7 +114,7 @@ public class EnemyAttack : MonoBehaviour {
 		} 
 		yield return new WaitForSeconds(2.2f);
 		
-		bulletsLeft = 60f;
+		bulletsLeft = bulletsperclip;
 		
 		// Restart the cadence so the first shot after reloading waits a full delay.
 		lastShootingTime = Time.time;

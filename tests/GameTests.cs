@@ -242,7 +242,7 @@ public class GameTests {
 		Run ("wait 2 EnemyAttack.Fire false");
 		Assert.Equal (0, enemy.bulletsLeft);
 		Run ("wait 0.3 EnemyAttack.Fire false");
-		Assert.Equal (60, enemy.bulletsLeft);
+		Assert.Equal (30, enemy.bulletsLeft);
 		Assert.False (Get<AnimationController> ().locked);
 	}
 
