@@ -25,9 +25,9 @@ public class GUIlevelManager : MonoBehaviour
         instance = this;
         if (PlayerPrefs.HasKey("currentLevel"))
         {
-            // The stored value is the highest cleared level, so one more is playable. With no key,
-            // only level 1 is open.
-            unlockedLevels = PlayerPrefs.GetInt("currentLevel") + 1;
+            // The stored value is the highest cleared level, so one more is playable, up to the last
+            // level button. With no key, only level 1 is open.
+            unlockedLevels = Mathf.Min(PlayerPrefs.GetInt("currentLevel") + 1, levelButtons.Length);
         }
         else
         {

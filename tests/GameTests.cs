@@ -90,6 +90,9 @@ public class GameTests {
 		Assert.Equal ("unlocked,current,locked", sprites ());
 		Run ("GUIlevelManager.selectLevel 1");
 		Assert.Equal ("current,unlocked,locked", sprites ());
+		PlayerPrefs.SetInt ("currentLevel", 3);
+		Program.Start ();
+		Assert.Equal ("unlocked,unlocked,current", sprites ());
 	}
 
 	[Fact]
