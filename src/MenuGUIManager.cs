@@ -156,11 +156,11 @@ public class LevelControl : MonoBehaviour {
         // that value and applies its dialogs, music and banner.
         GameStatusChange(gameStatus++);
         // Invoke counts scaled time, so this waits half a second of game time.
-        Invoke("playdialon", .5f);
+        Invoke("ShowPlayDialog", .5f);
         UnityEngine.Advertisements.Advertisement.Initialize("YOUR_UNITY_ADS_GAME_ID", true);
          AdsManager.HideBanner();
     }
-    void playdialon()
+    void ShowPlayDialog()
     {
         playDialog.SetActive(true);
         joystick.SetActive(true);
@@ -355,13 +355,13 @@ public class LevelControl : MonoBehaviour {
         // The camera leaves its parent and goes under a new root object at the same position and
         // rotation, so the old parent no longer moves it.
         GameObject camera = Camera.main.transform.parent.gameObject;
-        GameObject temp = new GameObject("Camera Parent");
+        GameObject cameraParent = new GameObject("Camera Parent");
         camera.transform.parent = null;
-        temp.transform.position = camera.transform.position;
-        temp.transform.rotation = camera.transform.rotation;
-        temp.transform.parent = camera.transform.parent;
+        cameraParent.transform.position = camera.transform.position;
+        cameraParent.transform.rotation = camera.transform.rotation;
+        cameraParent.transform.parent = camera.transform.parent;
 
-        camera.transform.parent = temp.transform;
+        camera.transform.parent = cameraParent.transform;
         camera.GetComponent<Animator>().enabled = true;
         camera.transform.GetChild(0).gameObject.GetComponent<MotionBlur>().enabled = true;
     }
