@@ -203,7 +203,7 @@ public class LevelControl : MonoBehaviour {
         float m = Mathf.Floor(levelTimer/ 60);
         float s = Mathf.Floor(levelTimer % 60);
         // 125 seconds gives "02:05". Minutes are not capped, so 6000 seconds gives "100:00".
-        return (string.Empty + (m<10? "0":string.Empty)) + m + ":" + (s<10? "0":string.Empty) + s;
+        return (m<10? "0":string.Empty) + m + ":" + (s<10? "0":string.Empty) + s;
     }
     public void MapButton_Click(bool show)
     {
@@ -481,10 +481,10 @@ public class MenuGUIManager : MonoBehaviour {
     void Start()
     {
         instance = this;
-        bool value = (MyAudioSettings.soundEffects == 1)?true:false;
+        bool value = MyAudioSettings.soundEffects == 1;
         soundOff.SetActive(!value);
         soundOn.SetActive(value);
-        value = (MyAudioSettings.background == 1) ? true : false;
+        value = MyAudioSettings.background == 1;
         musicOff.SetActive(!value);
         musicOn.SetActive(value);
         if (PlayerPrefs.HasKey("MenuWindow"))
