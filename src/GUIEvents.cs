@@ -30,11 +30,11 @@ public class GUIEvents : MonoBehaviour {
 		LevelControl.instance.GameStatusChange (GameStatus.Restart);
 	}
 
-	public void GotoMenu(bool menu){
+	public void GotoMenu(bool levelMap){
 
 		PlaySound.Click.PlayButtonSound ();
 
-		LevelControl.instance.MenuButton_Click (menu);
+		LevelControl.instance.MenuButton_Click (levelMap);
 	}
 
 	public void ShowMap(bool show){

@@ -222,11 +222,11 @@ public class LevelControl : MonoBehaviour {
             GameStatusChange(GameStatus.Resume);
         }
     }
-    public void MenuButton_Click(bool level)
+    public void MenuButton_Click(bool levelMap)
     {
         GameStatusChange(GameStatus.defaultStatus);
         // MenuGUIManager.Start reads this key to open the level map instead of the home view.
-        if(level)
+        if(levelMap)
             PlayerPrefs.SetString("MenuWindow", "Level");
         else
             PlayerPrefs.SetString("MenuWindow", "Home");
